@@ -83,13 +83,12 @@ namespace StockpileAugmentations
             // load.
             Scribe_Values.LookValue<double>(ref ThingCount, "thingCount", 0d, false);
             Scribe_Defs.LookDef<ThingDef>(ref storedDef, "storedDef");
+            Scribe_Deep.LookDeep(ref settings, "settings", this);
         }
 
         public override void PostMake()
         {
             base.PostMake();
-            // Settings are only created here in PostMake and are not saved in ExposeData. After a
-            // load, Tick would dereference a null settings.
             settings = new StorageSettings(this);
             if (def.building.defaultStorageSettings != null)
             {

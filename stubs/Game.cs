@@ -122,6 +122,11 @@ namespace Verse
     {
         public static void LookDef<T>(ref T value, string label) => Scribe_Values.LookValue(ref value, label);
     }
+
+    public static class Scribe_Deep
+    {
+        public static void LookDeep<T>(ref T target, string label, params object[] ctorArgs) => Scribe_Values.LookValue(ref target, label);
+    }
 }
 
 namespace RimWorld
