@@ -28,6 +28,29 @@ public class BuildingTests
     Thing Drop(ThingDef kind, int x = 1) => Thing.Make(kind, new IntVec3(x, 0), map);
 
     [Fact]
+    public void AbsorbsOneKindAndKeepsItThroughSaveAndLoad()
+    {
+        var building = Make();
+        Assert.Contains("WE ARE HERE!!!!", log.ToString());
+        Assert.EndsWith("storage: nothing", building.GetInspectString());
+        Drop(steel).stackCount = 5;
+        Drop(steel).stackCount = 100;
+        Thing other = Drop(wood), onCell = Drop(steel, 0);
+        for (int i = 0; i < 3; i++) building.Tick();
+        Assert.EndsWith("storage: 105x Steel", building.GetInspectString());
+        Assert.Equal(new[] { building, other, onCell }, map.things);
+        building.thingCount = int.MaxValue;
+        building.ExposeData();
+        var loaded = new Building_SingularityAugmentation { def = def, Position = building.Position, Map = map };
+        Scribe.loading = true;
+        loaded.ExposeData();
+        Assert.Equal(105, loaded.thingCount);
+        Drop(steel);
+        loaded.Tick();
+        Assert.Equal(int.MaxValue + 106d, loaded.ThingCount);
+    }
+
+    [Fact]
     public void LeavesWhatItMust()
     {
         var building = Make(new() { allowed = { wood, rock } });
