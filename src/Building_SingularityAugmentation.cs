@@ -40,8 +40,7 @@ namespace StockpileAugmentations
                 // adds int.MaxValue - value instead.
                 if (ThingCount > int.MaxValue)
                 {
-                    var vecInt = int.MaxValue - value;
-                    ThingCount += vecInt;
+                    ThingCount += int.MaxValue - value;
                 }
                 else
                 {
