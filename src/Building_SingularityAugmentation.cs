@@ -108,7 +108,7 @@ namespace StockpileAugmentations
                 if (c == InteractionCell) { continue; }
                 // The filter admits only non-building, non-pawn, haulable ThingWithComps that have
                 // no quality, so items whose quality would be lost are never absorbed.
-                foreach(Thing t in c.GetThingList(Map).Cast<Thing>().Where
+                foreach(Thing t in c.GetThingList(Map).Where
                     (t => t is ThingWithComps && !(t is Building) && 
                     !(t is Pawn) && t.def.EverHaulable && 
                     !t.TryGetQuality(out QualityCategory qc)))
